@@ -1,0 +1,14 @@
+namespace PritaVan.Printer
+{
+	/// <summary>
+	/// ILog
+	/// </summary>
+	public interface ILog
+	{
+		/// <summary>
+		/// LogEvent
+		/// </summary>
+		/// <param name="stEvent"></param>
+		void LogEvent(string stEvent);
+	}
+}
