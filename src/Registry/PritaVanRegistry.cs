@@ -4,6 +4,8 @@ using System.Configuration.Install;
 
 namespace PritaVan.Registry
 {
+	using Registry = Microsoft.Win32.Registry;
+
 	/// <summary>
 	/// PritaVanRegistry - implementation of generic Registry functions
 	/// </summary>
