@@ -445,6 +445,7 @@ namespace PritaVan.Printer
 				sw.WriteLine(" -dNOPAUSE");
 				sw.WriteLine(" -dSAFER");
 				sw.WriteLine(" -dBATCH");                
+				sw.WriteLine(" -sPAPERSIZE=" + stPaperSize);
 				
 				sw.WriteLine(" -sOutputFile=\""		+ stOutPathAndFile + "\"");
 				sw.WriteLine();

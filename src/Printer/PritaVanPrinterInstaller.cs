@@ -144,7 +144,7 @@ namespace PritaVan.Printer
 					prn.LogLastSystemError();
 
 				IncrementStep("Adding Printer", 0);
-				fPrinterInstalled = prn.AddPrinterX(true);
+				fPrinterInstalled = prn.AddPrinterX(options.fShared);
 
 				IncrementStep("Updating GhostScript Registry", 2000);
 				prn.RegGhostScript();
