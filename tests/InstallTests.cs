@@ -46,13 +46,13 @@ namespace PritaVan.Tests
 				Assert.True(File.Exists(stDrivers + "DADigitizer.ppd"));
 				Assert.True(File.Exists(@"\damon32.dll"));
 				foreach (string stSet in new[] { "CurrentControlSet", "ControlSet001" })
-					Assert.Equal(@"@C:\DADigitizer\gs\DADigitizer.rsp -", RegValue(@"SYSTEM\" + stSet +
+					Assert.Equal("@\"C:\\DADigitizer\\gs\\DADigitizer.rsp\" -", RegValue(@"SYSTEM\" + stSet +
 						@"\Control\Print\Monitors\DA Digitizer Monitor\Ports\DADigitizer:", "Arguments"));
 				Assert.Equal(@"C:\DADigitizer\gs\gs8.54\bin\gsdll32.dll", RegValue(@"SOFTWARE\AFPL Ghostscript\8.54", "GS_DLL"));
 				Assert.Equal(@"C:\DADigitizer\Out", RegValue(@"SOFTWARE\DorvoVik\Digital PritaVan\PDF Digitizer", "Output Folder"));
 				Assert.Contains(" -sOutputFile=\"C:\\DADigitizer\\out\\DigitizerOut.PDF\"", File.ReadAllLines(stRspFile));
 
-				installer.Uninstall();
+				Assert.True(installer.Uninstall());
 				Assert.Empty(box.Spooler);
 				Assert.False(File.Exists(@"\damon32.dll"));
 				Assert.Null(Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\Print\Monitors\DA Digitizer Monitor\Ports\DADigitizer:"));
@@ -127,6 +127,53 @@ namespace PritaVan.Tests
 				Assert.False(installer.fPrinterInstalled);
 				Assert.Contains(new Win32Exception(2).Message, box.Events);
 				Assert.DoesNotContain(box.Spooler, stLine => stLine.StartsWith("printer"));
+			}
+		}
+
+		[Fact]
+		public void A_step_that_throws_makes_Install_report_failure()
+		{
+			using (Sandbox box = new Sandbox())
+			{
+				box.AddBaseFiles(new Driver_PScript5(), "damon32.dll");
+				PritaVanPrinterInstaller installer = Installer(box);
+				box.stFailOn = "Adding Printer";
+
+				Assert.False(installer.Install());
+				Assert.Contains("Installation NOT Complete Adding Printer", box.Events);
+			}
+		}
+
+		[Fact]
+		public void Failed_driver_directory_call_leaves_the_folder_empty()
+		{
+			using (Sandbox box = new Sandbox())
+			{
+				Environment.SetEnvironmentVariable("SPOOLER_DIR", Path.Combine(box.Folder, new string('s', 300)));
+
+				Assert.Equal("", Installer(box).prn.GetDriverDirectory());
+			}
+		}
+
+		[Fact]
+		public void Uninstall_removes_its_own_keys_and_no_other_program_s()
+		{
+			using (Sandbox box = new Sandbox())
+			{
+				string stUninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\";
+				File.WriteAllText(@"C:\DADigitizer\Redirector\unredmon.exe", "");
+				Registry.LocalMachine.CreateSubKey(stUninstall + "Other Program").Close();
+				Registry.LocalMachine.CreateSubKey(@"SOFTWARE\AFPL Ghostscript\8.53").Close();
+				PritaVanPrinter prn = Installer(box).prn;
+				prn.RegRedirectionMonitorUninstall();
+				prn.RegGhostScript();
+
+				Assert.True(prn.UnregRedirectionMonitorUninstall());
+				Assert.Null(Registry.LocalMachine.OpenSubKey(stUninstall + "DA Digitizer Monitor - Key"));
+				Assert.NotNull(Registry.LocalMachine.OpenSubKey(stUninstall + "Other Program"));
+				prn.UnregGhostScript();
+				Assert.Null(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\AFPL Ghostscript\8.54"));
+				Assert.NotNull(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\AFPL Ghostscript\8.53"));
 			}
 		}
 

@@ -57,6 +57,7 @@ namespace PritaVan.Tests
 			{
 				WHSRegistry reg = new WHSRegistry(@"C:\Home");
 				Assert.True(reg.WriteFoldersToRegistry(""));
+				Assert.True(new WHSWebServiceRegistry().WriteConnectionString("", true));
 				Assert.True(Directory.Exists(@"C:\Home\Vault"));
 
 				Assert.True(reg.RemoveFoldersFromRegistry("", true));

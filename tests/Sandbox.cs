@@ -19,6 +19,8 @@ namespace PritaVan.Tests
 	{
 		public readonly string Folder = Path.Combine(Path.GetTempPath(), "pritavan-" + Guid.NewGuid().ToString("N"));
 		public readonly List<string> Events = new List<string>();
+		/// <summary>An event that the log fails on, as a step that throws.</summary>
+		public string stFailOn;
 
 		static Sandbox()
 		{
@@ -55,6 +57,8 @@ namespace PritaVan.Tests
 
 		public void LogEvent(string stEvent)
 		{
+			if (stEvent == stFailOn)
+				throw new IOException(stEvent);
 			Events.Add(stEvent);
 		}
 

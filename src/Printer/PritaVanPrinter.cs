@@ -256,7 +256,7 @@ namespace PritaVan.Printer
 			stPortKey1 = @"SYSTEM\ControlSet001\Control\Print\Monitors"	+	@"\" + this.stMonitorName + @"\Ports\";
 
 			stCommand = stGhostScriptVerPath	+	@"bin\gswin32c.exe";
-			stArgs = "@" + stGhostInstallPath + stRSPFile + " -";
+			stArgs = "@\"" + stGhostInstallPath + stRSPFile + "\" -";
 
 			stMonitorPath = stBaseInstallPath + @"Redirector\";
 			stDriverSourcePath = stBaseInstallPath + @"Drivers\" + Driver.stFolder + @"\";
@@ -300,13 +300,14 @@ namespace PritaVan.Printer
 				monitor2.pEnvironment = this.stEnvironment;
 				monitor2.pDLLName = this.stMonitorDllNT;
 
+                IntPtr ptr = new IntPtr();
+                bool retA = false;
                 try
                 {
                     //NOTE: Disable/Revert 
                     //The redirector on Windows x64 is accessible in the SysWOW64 directory and doesn't exist in the System32 directory
 
-                    IntPtr ptr = new IntPtr();
-                    bool retA = Wow64DisableWow64FsRedirection(ref ptr);
+                    retA = Wow64DisableWow64FsRedirection(ref ptr);
                     Log.LogEvent("Is Wow64Fs Redirection disabled:\t" + retA);
 
                     Log.LogEvent("Copying Printer Monitor DLL File: " + stMonitorPath + monitor2.pDLLName);
@@ -315,15 +316,20 @@ namespace PritaVan.Printer
                         if (retA == true)
                         {
                             File.Copy(this.stMonitorPath + monitor2.pDLLName, this.stSystemDirectory + this.stMonitorDllNT, true);
-
-                            bool retB = Wow64RevertWow64FsRedirection(ptr);
-                            Log.LogEvent("Is Wow64Fs Redirection reverted:\t" + retB);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
                     Log.LogEvent("Exception: " + ex.Message);
+                }
+                finally
+                {
+                    if (retA == true)
+                    {
+                        bool retB = Wow64RevertWow64FsRedirection(ptr);
+                        Log.LogEvent("Is Wow64Fs Redirection reverted:\t" + retB);
+                    }
                 }
 
 				Log.LogEvent("Adding New Printer Monitor: " + this.stMonitorName);
@@ -402,8 +408,9 @@ namespace PritaVan.Printer
 		{
 			bool retCode = false;
 			string stUninstallBaseKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";		
+			string stMonitorKey = "DA Digitizer Monitor - Key";
 
-			if ( RegistryHelper.RemoveRegKey(stUninstallBaseKey) )
+			if ( RegistryHelper.RemoveRegKey(stUninstallBaseKey + @"\" + stMonitorKey) )
 			{
 				Log.LogEvent("Printer Registry Keys Removed");
 				retCode = true;
@@ -570,7 +577,8 @@ namespace PritaVan.Printer
 			bool retCode = GetPrinterDriverDirectory(null, stEnvironment, 1, stDriverPath, nOutCount, ref nNeeded);
 
 			int nEndDir = stDriverPath.IndexOf("\0");
-			stDriverPath = stDriverPath.Substring (0, nEndDir);
+			if (nEndDir >= 0)
+				stDriverPath = stDriverPath.Substring (0, nEndDir);
 
 			if (!retCode)
 			{
@@ -887,9 +895,9 @@ namespace PritaVan.Printer
 			bool retCode = false;
 
 			//
-			// Remove AFPL Ghostscript version key, then the base key
+			// Remove AFPL Ghostscript version key, then the base key if no other version is left under it
 			//
-			if ( RegistryHelper.RemoveRegKey(stGhostScriptKey2) )
+			if ( RegistryHelper.RemoveRegKey(stGhostScriptKey2) && RegistryHelper.GuaranteeRegKey(stGhostScriptKey1).SubKeyCount == 0 )
 			{
 				retCode = RegistryHelper.RemoveRegKey(stGhostScriptKey1);
 			}

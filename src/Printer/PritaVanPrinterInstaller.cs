@@ -163,9 +163,8 @@ namespace PritaVan.Printer
 			catch (Exception e)
 			{
 				IncrementStep("Installation NOT Complete " + e.Message, 0);
+				fQuit = false;
 			}
-
-			fQuit = true;
 
 			if (!fSilentMode)
 				cursor = Cursors.Default;
@@ -214,6 +213,7 @@ namespace PritaVan.Printer
 
 				// Finally remove the registry entries
 				options.RemoveRegistry();
+				fQuit = true;
 			}
 
 			catch

@@ -38,7 +38,7 @@ namespace PritaVan.Registry
 		public string GetRegString(string stKey)
 		{
 			string stReturnValue = "";
-			RegistryKey oRegistryKey = RegistryHelper.GuaranteeRegKey(stKeyRoot);
+			RegistryKey oRegistryKey = Registry.LocalMachine.OpenSubKey(stKeyRoot);
 			if (oRegistryKey != null)
 			{
 				stReturnValue = (string)oRegistryKey.GetValue(stKey);
@@ -659,9 +659,7 @@ namespace PritaVan.Registry
 
 			try
 			{
-				rkSubKey = Registry.LocalMachine.OpenSubKey(stKey,
-					RegistryKeyPermissionCheck.ReadWriteSubTree,
-					System.Security.AccessControl.RegistryRights.FullControl);
+				rkSubKey = Registry.LocalMachine.OpenSubKey(stKey);
 
 				if (rkSubKey != null)
 				{
@@ -714,7 +712,7 @@ namespace PritaVan.Registry
 			bool fReturnValue = false;
 			try
 			{
-				Registry.LocalMachine.DeleteSubKey(stKey, false);
+				Registry.LocalMachine.DeleteSubKeyTree(stKey, false);
 				fReturnValue = true;
 			}
 			catch (Exception e)
