@@ -27,9 +27,8 @@ namespace PritaVan.Printer
 					File.Copy(stSourcePath + stFile, stDestPath + stFile, false);
 				}
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				string s = e.Message;
 				fReturnValue = false;
 			}
 
@@ -46,9 +45,8 @@ namespace PritaVan.Printer
 					File.Delete(stSourcePath + stFile);
 				}
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				string s = e.Message;
 				fReturnValue = false;
 			}
 

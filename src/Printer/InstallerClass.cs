@@ -19,7 +19,7 @@ namespace PritaVan.Printer
 
 		public InstallerClass() : base()
 		{
-			hWnd = (IntPtr)0;
+			hWnd = IntPtr.Zero;
 			InitializeComponent();
 
 			options = new PritaVanPrinterOptions(Environment.GetCommandLineArgs());

@@ -89,9 +89,8 @@ namespace PritaVan.Printer
       public bool DeletePrinterDriverX()
       {
          bool Rc = false;
-         String stName = null;
 
-         Rc = DeletePrinterDriverA(stName, stEnvironment, Driver.Name);
+         Rc = DeletePrinterDriverA(null, stEnvironment, Driver.Name);
 
          if( Rc)
             Log.LogEvent("Printer Driver Deleted: " + Driver.Name);

@@ -498,9 +498,8 @@ namespace PritaVan.Printer
 		public bool AddPortLiteEx(IntPtr hWnd)
 		{
 			bool retCode = false;
-			string stServer = null;
 
-			retCode = AddPort(stServer, hWnd ,this.stPortName);
+			retCode = AddPort(null, hWnd ,this.stPortName);
 			if (retCode)
 			{
 				Log.LogEvent("Printer Port Added: " + this.stPortName);
@@ -539,7 +538,7 @@ namespace PritaVan.Printer
 				string	stOutBuffer = new	String	('x',	260);
 				int	nOutCount = stOutBuffer.Length * 2;
 
-				Log.LogEvent("Adding Port Binding (XcvData): " + (hPrinter).ToString() + ", " + stPortAction + ", " + this.stPortName);
+				Log.LogEvent("Adding Port Binding (XcvData): " + hPrinter.ToString() + ", " + stPortAction + ", " + this.stPortName);
 
 				retCode = XcvData (			hPrinter,
 											stPortAction,
@@ -972,9 +971,8 @@ namespace PritaVan.Printer
 		public bool DeletePortX(IntPtr hWnd)
 		{
 			bool retCode = false;
-			string stServer = null;
 
-			retCode = DeletePortA(stServer, hWnd, this.stPortName);
+			retCode = DeletePortA(null, hWnd, this.stPortName);
 
 			if (retCode)
 			{
@@ -991,9 +989,8 @@ namespace PritaVan.Printer
 		public bool DeleteMonitorX()
 		{
 			bool retCode = false;
-			string sServer = null;
 
-			retCode = DeleteMonitorA(sServer, this.stEnvironment, this.stMonitorName);
+			retCode = DeleteMonitorA(null, this.stEnvironment, this.stMonitorName);
 			if (retCode)
 			{
 				Log.LogEvent("Printer Monitor Deleted: " + this.stMonitorName);
@@ -1025,10 +1022,6 @@ namespace PritaVan.Printer
 
 		public void LogLastSystemError()
 		{
-			Win32Exception APIException;
-
-			APIException = new Win32Exception( Marshal.GetLastWin32Error() );
-
 			Win32Exception NetException;
 
 			NetException = new Win32Exception ( GetLastError() );
@@ -1039,10 +1032,6 @@ namespace PritaVan.Printer
 
 		public void LogLastSystemError(string stPrefix)
 		{
-			Win32Exception APIException;
-
-			APIException = new Win32Exception( Marshal.GetLastWin32Error() );
-
 			Win32Exception NetException;
 
 			NetException = new Win32Exception ( GetLastError() );

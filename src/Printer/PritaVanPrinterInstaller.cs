@@ -183,7 +183,7 @@ namespace PritaVan.Printer
 			Log.LogEvent("Uninstall Begin");
 			if (!fSilentMode)
 			{
-				pbar.Value = 7;
+				pbar.Value = pbar.Maximum;
 				cursor = Cursors.WaitCursor;
 			}
 			try
