@@ -68,28 +68,28 @@ namespace PritaVan.Printer
         
         protected void ResolveFiles()
         {
-            foreach (PrinterFile i in Files)
+            foreach (PrinterFile file in Files)
             {
-                switch (i.nType)
+                switch (file.nType)
                 {
                     case PrinterFile.Type.Config:
-                        stConfigFile = i.stFile;
+                        stConfigFile = file.stFile;
                         break;
                     case PrinterFile.Type.Driver:
-                        stDriverFile = i.stFile;
+                        stDriverFile = file.stFile;
                         break;
                     case PrinterFile.Type.Data:
-                        stDataFile = i.stFile;
+                        stDataFile = file.stFile;
                         break;
                     case PrinterFile.Type.Help:
-                        stHelpFile = i.stFile;
+                        stHelpFile = file.stFile;
                         break;
                     default:
                         break;
                 }
-                if (i.fDependent)
+                if (file.fDependent)
                 {
-                    stDependentFiles += i.stFile + '\0';
+                    stDependentFiles += file.stFile + '\0';
                 }
             }
             stDependentFiles += '\0';

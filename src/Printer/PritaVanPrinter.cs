@@ -145,10 +145,10 @@ namespace PritaVan.Printer
 		#region API
 
 		[DllImport("kernel32.dll", EntryPoint="Wow64DisableWow64FsRedirection", SetLastError = true)]
-		public static extern bool Wow64DisableWow64FsRedirection(ref IntPtr ptr);
+		public static extern bool Wow64DisableWow64FsRedirection(ref IntPtr pOldValue);
 
 		[DllImport("kernel32.dll", EntryPoint="Wow64RevertWow64FsRedirection", SetLastError = true)]
-		public static extern bool Wow64RevertWow64FsRedirection(IntPtr ptr);
+		public static extern bool Wow64RevertWow64FsRedirection(IntPtr pOldValue);
 
 		// Printer API
 		[DllImport("winspool.drv", EntryPoint="OpenPrinter")]
@@ -300,20 +300,20 @@ namespace PritaVan.Printer
 				monitor2.pEnvironment = this.stEnvironment;
 				monitor2.pDLLName = this.stMonitorDllNT;
 
-                IntPtr ptr = new IntPtr();
-                bool retA = false;
+                IntPtr pOldValue = new IntPtr();
+                bool fRedirectionDisabled = false;
                 try
                 {
                     //NOTE: Disable/Revert 
                     //The redirector on Windows x64 is accessible in the SysWOW64 directory and doesn't exist in the System32 directory
 
-                    retA = Wow64DisableWow64FsRedirection(ref ptr);
-                    Log.LogEvent("Is Wow64Fs Redirection disabled:\t" + retA);
+                    fRedirectionDisabled = Wow64DisableWow64FsRedirection(ref pOldValue);
+                    Log.LogEvent("Is Wow64Fs Redirection disabled:\t" + fRedirectionDisabled);
 
                     Log.LogEvent("Copying Printer Monitor DLL File: " + stMonitorPath + monitor2.pDLLName);
                     if (!File.Exists(this.stSystemDirectory + this.stMonitorDllNT)) //Update only if not already found.
                     {
-                        if (retA == true)
+                        if (fRedirectionDisabled == true)
                         {
                             File.Copy(this.stMonitorPath + monitor2.pDLLName, this.stSystemDirectory + this.stMonitorDllNT, true);
                         }
@@ -325,10 +325,10 @@ namespace PritaVan.Printer
                 }
                 finally
                 {
-                    if (retA == true)
+                    if (fRedirectionDisabled == true)
                     {
-                        bool retB = Wow64RevertWow64FsRedirection(ptr);
-                        Log.LogEvent("Is Wow64Fs Redirection reverted:\t" + retB);
+                        bool fRedirectionReverted = Wow64RevertWow64FsRedirection(pOldValue);
+                        Log.LogEvent("Is Wow64Fs Redirection reverted:\t" + fRedirectionReverted);
                     }
                 }
 

@@ -104,7 +104,7 @@ namespace PritaVan.Printer
 
 		public bool Install()
 		{
-			bool fQuit = false;
+			bool fSuccess = false;
 			Log.LogEvent("=======================");
 			Log.LogEvent("Install Begin");
 			if (!fSilentMode)
@@ -120,18 +120,18 @@ namespace PritaVan.Printer
 				fPortInstalled = prn.AddPortX();
 				if (fPortInstalled)
 				{
-					fQuit = prn.RegPort(0);
-					if (!fQuit)
+					fSuccess = prn.RegPort(0);
+					if (!fSuccess)
 					{
 						// Exit if Reg Port 0 fails to install properly
-						return fQuit; 
+						return fSuccess; 
 					}
 
-					fQuit = prn.RegPort(1);
-					if (!fQuit)
+					fSuccess = prn.RegPort(1);
+					if (!fSuccess)
 					{
 						// Exit if Reg Port 1 fails to install properly
-						return fQuit; 
+						return fSuccess; 
 					}
 				}
 
@@ -155,15 +155,15 @@ namespace PritaVan.Printer
 				IncrementStep("Installation Complete", 0);
 
 				// if it gets this far return true
-				fQuit = true;
+				fSuccess = true;
 
-				if (fQuit) options.WriteRegistry(); // Only write registry if successful
+				if (fSuccess) options.WriteRegistry(); // Only write registry if successful
 			}
 
 			catch (Exception e)
 			{
 				IncrementStep("Installation NOT Complete " + e.Message, 0);
-				fQuit = false;
+				fSuccess = false;
 			}
 
 			if (!fSilentMode)
@@ -173,12 +173,12 @@ namespace PritaVan.Printer
 			Log.LogEvent("=======================");
 
 
-			return fQuit;
+			return fSuccess;
 		}
 
 		public bool Uninstall()
 		{
-			bool fQuit = false;
+			bool fSuccess = false;
 			Log.LogEvent("=======================");
 			Log.LogEvent("Uninstall Begin");
 			if (!fSilentMode)
@@ -213,7 +213,7 @@ namespace PritaVan.Printer
 
 				// Finally remove the registry entries
 				options.RemoveRegistry();
-				fQuit = true;
+				fSuccess = true;
 			}
 
 			catch
@@ -223,7 +223,7 @@ namespace PritaVan.Printer
 
 			Log.LogEvent("Uninstall End");
 			Log.LogEvent("=======================");
-			return fQuit;
+			return fSuccess;
 		}
 	}
 }

@@ -43,9 +43,9 @@ namespace PritaVan.Printer
 
         public void ParseCommandLineOptions(string[] stOptions)
         {
-            foreach (string i in stOptions)
+            foreach (string stOption in stOptions)
             {
-                string[] stLine = i.Replace('-', '/').Split(':');
+                string[] stLine = stOption.Replace('-', '/').Split(':');
                 switch (stLine[0].ToLower())
                 {
                     case "/silent":
@@ -99,12 +99,12 @@ namespace PritaVan.Printer
 
         private string GetValue(string[] stLine, string stDefault)
         {
-            string s = stDefault;
+            string stValue = stDefault;
             if (stLine.GetLength(0) > 1 && stLine[1].Length > 0)
             {
-                s = stLine[1];
+                stValue = stLine[1];
             }
-            return s;
+            return stValue;
         }
     }
 
